@@ -29,7 +29,7 @@ public class AutoTrain : MonoBehaviour
 	
 	public void OpenDoors(Door doors)
 	{
-		if(doors == Door.LEFT)
+		if(doors == Door.LEFT_DOORS)
 		{
 			anim.clip = openLeftDoors;
 			anim.Play();
@@ -43,7 +43,7 @@ public class AutoTrain : MonoBehaviour
 	
 	public void CloseDoors(Door doors)
 	{
-		if(doors == Door.LEFT)
+		if(doors == Door.LEFT_DOORS)
 		{
 			anim.clip = closeLeftDoors;
 			anim.Play();

@@ -1,0 +1,2 @@
+// The stand-in's scene is global, so the tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
