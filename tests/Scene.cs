@@ -7,12 +7,17 @@ using UnityEngine;
 /// </summary>
 static class Scene
 {
+    public static Transform Place(string name, Vector3 position = default(Vector3), Transform parent = null)
+    {
+        Transform transform = new GameObject(name).transform;
+        transform.parent = parent;
+        transform.position = position;
+        return transform;
+    }
+
     public static T Add<T>(string name, Vector3 position = default(Vector3), Transform parent = null) where T : Component, new()
     {
-        GameObject gameObject = new GameObject(name);
-        gameObject.transform.parent = parent;
-        gameObject.transform.position = position;
-        return gameObject.AddComponent<T>();
+        return Place(name, position, parent).gameObject.AddComponent<T>();
     }
 
     /// <summary>
@@ -26,6 +31,28 @@ static class Scene
         director.sceneNum = sceneNum;
         director.looped = looped;
         return director;
+    }
+
+    /// <summary>
+    /// A train on four wheels that touch the ground, and its nav points.
+    /// </summary>
+    public static NavTrain Train(string name, Vector3 position, params Vector3[] route)
+    {
+        NavTrain train = Add<NavTrain>(name, position);
+        train.gameObject.AddComponent<Rigidbody>();
+        train.gameObject.AddComponent<AudioSource>();
+        train.gameObject.AddComponent<BoxCollider>().size = new Vector3(3, 3, 8);
+        Transform[] wheels = new Transform[4];
+        for (int i = 0; i < 4; i++)
+        {
+            wheels[i] = Add<Renderer>("Wheel" + i, position + new Vector3(i % 2 == 0 ? -1 : 1, 0.35f, i < 2 ? 3 : -3), train.transform).transform;
+            wheels[i].renderer.size = new Vector3(0.3f, 0.7f, 0.7f);
+        }
+        train.frontWheels = new[] { wheels[0], wheels[1] };
+        train.rearWheels = new[] { wheels[2], wheels[3] };
+        train.navPointsParent = Place(name + "Route");
+        foreach (Vector3 point in route) Place("Point", point, train.navPointsParent);
+        return train;
     }
 
     /// <summary>
