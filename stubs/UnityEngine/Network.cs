@@ -112,9 +112,8 @@ namespace UnityEngine
         /// </summary>
         public static void Disconnect()
         {
-            bool wasConnected = peerType != NetworkPeerType.Disconnected;
-            Reset();
-            if (wasConnected) Player.Broadcast("OnDisconnectedFromServer");
+            Close();
+            if (peerType != NetworkPeerType.Disconnected) Player.Broadcast("OnDisconnectedFromServer");
             peerType = NetworkPeerType.Disconnected;
         }
 
@@ -126,13 +125,18 @@ namespace UnityEngine
 
         internal static void Reset()
         {
+            Close();
+            peerType = NetworkPeerType.Disconnected;
+        }
+
+        static void Close()
+        {
             if (listener != null) listener.Stop();
             listener = null;
             foreach (Peer peer in peers) peer.tcp.Close();
             peers.Clear();
             lastId = 0;
             connected = false;
-            peerType = NetworkPeerType.Disconnected;
         }
 
         internal static void Poll()
