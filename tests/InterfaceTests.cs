@@ -15,6 +15,7 @@ public class InterfaceTests
     [Fact]
     public void SizesFollowTheScreenAndTheBannerTakesAStrip()
     {
+        Player.Clear();
         try
         {
             Screen.width = 640;
@@ -41,6 +42,7 @@ public class InterfaceTests
     [Fact]
     public void FontColourRebuildsTheStyles()
     {
+        Player.Clear();
         GUIStyle before = Interface.TextStyle;
         Color red = new Color(1, 0, 0, 1);
         Interface.FontColor = red;
@@ -52,6 +54,7 @@ public class InterfaceTests
     [Fact]
     public void TexturesAreFoundByNameAndByPrefix()
     {
+        Player.Clear();
         Scene.WriteResource("Images/Interface/UI/btn_play.png", "");
         Scene.WriteResource("Images/Interface/UI/btn_stop.png", "");
         Scene.WriteResource("Images/Interface/UI/logo.png", "");
@@ -92,6 +95,7 @@ public class InterfaceTests
     [Fact]
     public void ControlsSettingComesFromPlayerPrefs()
     {
+        Player.Clear();
         Interface.LoadControlsSettings();
         Assert.True(Interface.UseAccelerometer);
         PlayerPrefs.SetInt("UseAccelerometer", 0);
@@ -103,6 +107,7 @@ public class InterfaceTests
     [Fact]
     public void LocalizatorReadsTheLanguagesTableAndFallsBackToTheKey()
     {
+        Player.Clear();
         SystemLanguage language = Localizator.defaultLanguage;
         try
         {

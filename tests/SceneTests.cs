@@ -71,7 +71,7 @@ public class SceneTests
         Player.Click(100, 90);
         log = Scene.Run(1);
         Assert.Contains("Animation Train: openDoors", log);
-        Assert.Contains("Animation Passenger: queued move", log);
+        Assert.Contains("Animation Passenger: move", log);
         Player.Frame(245);
         Assert.Empty(Player.Drawn);
         Player.Frame(10);
@@ -177,6 +177,7 @@ public class SceneTests
     [Fact]
     public void RandomPicksAndBufferKeepsTheNewestFirst()
     {
+        Player.Clear();
         GameObject a = new GameObject("A"), b = new GameObject("B");
         RandomFactory factory = new RandomFactory { Objects = new[] { a, b } };
         Assert.Null(factory.Get(-1));

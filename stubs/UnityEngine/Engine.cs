@@ -218,8 +218,7 @@ namespace UnityEngine
 
         public void PlayQueued(string animation)
         {
-            last = animation;
-            Debug.Log("Animation " + name + ": queued " + animation);
+            Play(animation);
         }
 
         public bool IsPlaying(string animation) { return last == animation; }

@@ -77,8 +77,6 @@ namespace UnityEngine
             float distance = toTarget.magnitude;
             return distance <= maxDistanceDelta || distance == 0 ? target : current + toTarget / distance * maxDistanceDelta;
         }
-
-        public override string ToString() { return "(" + x + ", " + y + ", " + z + ")"; }
     }
 
     public struct Quaternion
