@@ -61,8 +61,9 @@ public class AutoTrain : MonoBehaviour
 		if(doLaunch)
 		{
 			rigidbody.isKinematic = false;
-			// Moves the NavTrain target index three steps ahead before driving resumes.
-			trainNT.cnp += trainNT.npInc * 3;
+			// Moves the NavTrain target index three steps ahead before driving resumes, wrapping
+			// round the route as NavTrain's own step does.
+			trainNT.cnp = (trainNT.cnp + trainNT.npInc * 3) % (trainNT.navPointsParent.GetComponentsInChildren<Transform>().Length - 1);
 			trainNT.enabled = true;
 			trainNT.maxSpeedMult = maxSpeedMult;
 			// Brakes start fully released so the launched train can accelerate at once.

@@ -235,9 +235,9 @@ public static class Interface {
 		
 		foreach (Touch touch in Input.touches) {
 			// GUI rects measure y down from the top while touches measure y up from the bottom, so
-			// y is flipped against the fullScreen height.
+			// y is flipped against the screen's height.
 			if (touch.position.x >= rect.x && touch.position.x <= rect.x + rect.width &&
-			    touch.position.y >= fullScreen.height - rect.y - rect.height && touch.position.y <= fullScreen.height - rect.y)
+			    touch.position.y >= Screen.height - rect.y - rect.height && touch.position.y <= Screen.height - rect.y)
 				return true;
 		}
 		

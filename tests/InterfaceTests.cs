@@ -13,7 +13,7 @@ public class InterfaceTests
     }
 
     [Fact]
-    public void SizesFollowTheScreenAndTheBannerTakesAStrip()
+    public void SizesFollowTheScreenAndTheBannerTakesAStripButNotTouches()
     {
         Player.Clear();
         try
@@ -29,6 +29,11 @@ public class InterfaceTests
             Interface.Reinit();
             Assert.Equal(new Rect(0, 405, 640, 75), Interface.bannerRect);
             Assert.Equal(new Rect(0, 0, 640, 405), Interface.FullScreen);
+            Rect button = new Rect(30, 300, 60, 60);
+            Input.touches = new[] { new Touch { position = new Vector2(60, 140) } };
+            Assert.True(Interface.RepeatButton(button, null));
+            Input.touches = new[] { new Touch { position = new Vector2(60, 60) } };
+            Assert.False(Interface.RepeatButton(button, null));
         }
         finally
         {

@@ -19,20 +19,32 @@ public class StopAndRestartTests
         return auto;
     }
 
+    static MiniSceneDirector FirstOfThreeScenes()
+    {
+        MiniSceneDirector director = Scene.Director(3);
+        director.scenes[1].SetActive(false);
+        director.scenes[2].SetActive(false);
+        return director;
+    }
+
+    static AnimateAutoTrain Stop(AutoTrain auto, GameObject scene, float z)
+    {
+        AnimateAutoTrain stop = Scene.Add<AnimateAutoTrain>("Stop", Vector3.zero, scene.transform);
+        stop.train = auto;
+        stop.target = Scene.Place("Platform", new Vector3(0, 0, z));
+        stop.dynamicBounds = new GameObject("Bounds");
+        stop.doors = Door.RIGHT_DOORS;
+        return stop;
+    }
+
     [Fact]
     public void AutomaticTrainStopsOpensClosesAndDrivesOff()
     {
         Player.Clear();
-        MiniSceneDirector director = Scene.Director(3);
-        director.scenes[1].SetActive(false);
-        director.scenes[2].SetActive(false);
+        MiniSceneDirector director = FirstOfThreeScenes();
         NavTrain train;
         AutoTrain auto = AutomaticTrain(out train);
-        AnimateAutoTrain stop = Scene.Add<AnimateAutoTrain>("Stop", Vector3.zero, director.scenes[0].transform);
-        stop.train = auto;
-        stop.target = Scene.Place("Platform", new Vector3(0, 0, 20));
-        stop.dynamicBounds = new GameObject("Bounds");
-        stop.doors = Door.RIGHT_DOORS;
+        AnimateAutoTrain stop = Stop(auto, director.scenes[0], 20);
         Scene.Add<NavigateAutoTrain>("Go", Vector3.zero, director.scenes[1].transform).train = auto;
 
         Player.Frame();
@@ -54,6 +66,23 @@ public class StopAndRestartTests
         Assert.Equal(6, train.cnp);
         Player.Frame(100);
         Assert.True(train.transform.position.z > 21);
+    }
+
+    [Fact]
+    public void AutomaticTrainKeepsToItsRouteAfterTwoStopsAndADeparture()
+    {
+        Player.Clear();
+        MiniSceneDirector director = FirstOfThreeScenes();
+        NavTrain train;
+        AutoTrain auto = AutomaticTrain(out train);
+        Stop(auto, director.scenes[0], 20);
+        Stop(auto, director.scenes[1], 30);
+        Scene.Add<NavigateAutoTrain>("Go", Vector3.zero, director.scenes[2].transform).train = auto;
+
+        Player.Frame(1100);
+        Assert.Equal(2, director.sceneNum);
+        Assert.Equal(1, train.cnp);
+        Assert.Equal(new Vector3(0, 0, 70), train.target.position);
     }
 
     [Fact]
