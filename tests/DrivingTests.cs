@@ -49,7 +49,7 @@ public class DrivingTests
     }
 
     [Fact]
-    public void BrakeSlowsTheTrainAndStopsItUnderTheThreshold()
+    public void BrakeSlowsTheTrainStopsItUnderTheThresholdAndLetsGoAtTheBottom()
     {
         CameraNT camera;
         NavTrain train = DrivenTrain(out camera);
@@ -62,6 +62,13 @@ public class DrivingTests
         Player.Frame(200);
         Assert.Equal(Vector3.zero, body.velocity);
         Assert.Equal("0 km/h", SpeedText());
+
+        Player.Click(880, 575.9f);
+        Player.Frame();
+        Player.Click(110, 268.8f);
+        Player.Frame(50);
+        Assert.Equal(0, train.maxBrakeFrictionMult);
+        Assert.NotEqual("0 km/h", SpeedText());
     }
 
     [Fact]

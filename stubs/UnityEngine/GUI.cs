@@ -166,7 +166,8 @@ namespace UnityEngine
         public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue, GUIStyle slider, GUIStyle thumb)
         {
             Vector2? point = click;
-            if (Take(position)) value = topValue + (bottomValue - topValue) * (point.Value.y - position.y) / position.height;
+            // A click puts the thumb's centre on the pointer; the last half-thumb at either end gives that end.
+            if (Take(position)) value = topValue + (bottomValue - topValue) * Mathf.Clamp01((point.Value.y - position.y - thumb.fixedHeight / 2) / (position.height - thumb.fixedHeight));
             Draw("VerticalSlider", position, value.ToString("0.##", CultureInfo.InvariantCulture));
             return value;
         }

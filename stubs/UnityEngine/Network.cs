@@ -63,6 +63,7 @@ namespace UnityEngine
             public string received = string.Empty;
             public DateTime pingSent;
             public int ping;
+            public bool gone;
         }
 
         static TcpListener listener;
@@ -83,8 +84,9 @@ namespace UnityEngine
 
         public static void InitializeServer(int connections, int listenPort, bool useNat)
         {
-            listener = new TcpListener(IPAddress.Any, listenPort);
-            listener.Start();
+            TcpListener started = new TcpListener(IPAddress.Any, listenPort);
+            started.Start();
+            listener = started;
             maxConnections = connections;
             peerType = NetworkPeerType.Server;
         }
@@ -155,7 +157,7 @@ namespace UnityEngine
             foreach (Peer peer in peers.ToList())
             {
                 Socket socket = peer.tcp.Client;
-                if (socket.Poll(0, SelectMode.SelectRead) && socket.Available == 0)
+                if (peer.gone || socket.Poll(0, SelectMode.SelectRead) && socket.Available == 0)
                 {
                     peer.tcp.Close();
                     peers.Remove(peer);
@@ -199,8 +201,10 @@ namespace UnityEngine
 
         static void Send(Peer peer, string line)
         {
+            if (peer.gone) return;
             byte[] bytes = Encoding.UTF8.GetBytes(line + "\n");
-            peer.tcp.GetStream().Write(bytes, 0, bytes.Length);
+            try { peer.tcp.GetStream().Write(bytes, 0, bytes.Length); }
+            catch (System.IO.IOException) { peer.gone = true; }
         }
 
         internal static void SendAll(string line)
