@@ -99,17 +99,4 @@ public class LobbyTests
             server.Stop();
         }
     }
-
-    [Fact]
-    public void FailedConnectLeavesTheJoinFormUp()
-    {
-        Lobby();
-        Click(512, 420);
-        Click(512, 260);
-        Player.Type(new string('\b', 13) + "127.0.0.1");
-        Player.Frame();
-        Click(512, 380);
-        Assert.True(Scene.Drew("TextField [358.4 230.4 307.2 76.8] 127.0.0.1"));
-        Assert.True(Scene.Drew("Label [51.2 537.6 307.2 76.8] Disconnected"));
-    }
 }

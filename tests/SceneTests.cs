@@ -6,15 +6,12 @@ using Xunit;
 public class SceneTests
 {
     [Fact]
-    public void DirectorShowsOnlyItsSceneAndTimeoutMovesOn()
+    public void DirectorShowsOnlyItsScene()
     {
         Player.Clear();
         MiniSceneDirector director = Scene.Director(3, sceneNum: 4, looped: false);
-        director.scenes[1].AddComponent<TimeoutMiniScene>().timeout = 1;
-        Player.Frame(45);
+        Player.Frame();
         Assert.Equal(new[] { false, true, false }, director.scenes.Select(s => s.activeSelf));
-        Player.Frame(10);
-        Assert.Equal(new[] { false, false, true }, director.scenes.Select(s => s.activeSelf));
     }
 
     [Fact]

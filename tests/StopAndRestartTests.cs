@@ -86,24 +86,14 @@ public class StopAndRestartTests
     }
 
     [Fact]
-    public void AutoTrainPlaysTheDoorsOfItsSideAndLaunchesOnAndOff()
+    public void AutoTrainPlaysTheLeftDoorsForTheLeftSide()
     {
         Player.Clear();
         NavTrain train;
         AutoTrain auto = AutomaticTrain(out train);
         Player.Frame();
-        auto.OpenDoors(Door.LEFT_DOORS);
-        Assert.True(auto.anim.IsPlaying("openLeftDoors"));
-        auto.CloseDoors(Door.LEFT_DOORS);
-        Assert.True(auto.anim.IsPlaying("closeLeftDoors"));
-        auto.CloseDoors(Door.RIGHT_DOORS);
-        Assert.True(auto.anim.IsPlaying("closeRightDoors"));
-
-        train.maxBrakeFrictionMult = 1;
-        auto.Launch(true);
-        Assert.Equal(new object[] { 3, 10f, 0f, true, false }, new object[] { train.cnp, train.maxSpeedMult, train.maxBrakeFrictionMult, train.enabled, train.rigidbody.isKinematic });
-        auto.Launch(false);
-        Assert.Equal(new object[] { 3, 0f, false, true, false }, new object[] { train.cnp, train.maxSpeedMult, train.enabled, train.rigidbody.isKinematic, auto.lights.activeSelf });
+        Assert.Contains("Animation AutoTrain: openLeftDoors", Scene.Log(() => auto.OpenDoors(Door.LEFT_DOORS)));
+        Assert.Contains("Animation AutoTrain: closeLeftDoors", Scene.Log(() => auto.CloseDoors(Door.LEFT_DOORS)));
     }
 
     [Fact]

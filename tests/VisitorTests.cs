@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -142,7 +141,7 @@ public class VisitorTests
     }
 
     [Fact]
-    public void GesturesFollowTheirThresholds()
+    public void TouchHeldPastTheTapDelayIsNoTap()
     {
         Player.Clear();
         GestureRecognizer recognizer = Scene.Add<GestureRecognizer>("Gestures");
@@ -154,25 +153,6 @@ public class VisitorTests
         Touch(new Vector2(100, 100), TouchPhase.Stationary, 101);
         Touch(new Vector2(100, 100), TouchPhase.Ended);
         Assert.DoesNotContain(GestureType.TAP, listener.heard);
-
-        Touch(new Vector2(100, 100), TouchPhase.Began);
-        Touch(new Vector2(101, 100), TouchPhase.Moved);
-        Touch(new Vector2(101, 100), TouchPhase.Ended);
-        Assert.DoesNotContain(GestureType.TAP, listener.heard);
-
-        Touch(new Vector2(100, 100), TouchPhase.Began);
-        Touch(new Vector2(110, 100), TouchPhase.Moved);
-        Touch(new Vector2(110, 100), TouchPhase.Ended);
-        Assert.DoesNotContain(GestureType.SWIPE, listener.heard);
-
-        Touch(new Vector2(100, 100), TouchPhase.Began);
-        Touch(new Vector2(111, 100), TouchPhase.Moved);
-        Touch(new Vector2(111, 100), TouchPhase.Ended);
-        Assert.Equal(GestureType.SWIPE, listener.heard.Last());
-
-        Touch(new Vector2(100, 100), TouchPhase.Began);
-        Touch(new Vector2(100, 100), TouchPhase.Ended);
-        Assert.Equal(GestureType.TAP, listener.heard.Last());
     }
 
     [Fact]

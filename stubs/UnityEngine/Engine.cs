@@ -201,18 +201,16 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Logs each clip it plays; IsPlaying tells the last clip played or queued.
+    /// Logs each clip it plays or queues.
     /// </summary>
     public class Animation : Component
     {
-        string last;
         public AnimationClip clip;
 
         public void Play() { Play(clip != null ? clip.name : string.Empty); }
 
         public void Play(string animation)
         {
-            last = animation;
             Debug.Log("Animation " + name + ": " + animation);
         }
 
@@ -220,8 +218,6 @@ namespace UnityEngine
         {
             Play(animation);
         }
-
-        public bool IsPlaying(string animation) { return last == animation; }
     }
 
     public class AudioClip : Object

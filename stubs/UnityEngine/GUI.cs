@@ -70,7 +70,6 @@ namespace UnityEngine
     {
         public GUIStyle button = new GUIStyle();
         public GUIStyle textField = new GUIStyle();
-        public GUIStyle label = new GUIStyle();
     }
 
     public static class GUI

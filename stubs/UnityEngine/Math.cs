@@ -225,7 +225,7 @@ namespace UnityEngine
         /// <summary>
         /// From min up to, not including, max.
         /// </summary>
-        public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
+        public static int Range(int min, int max) { return random.Next(min, max); }
     }
 
     public struct Color

@@ -16,14 +16,12 @@ namespace UnityEngine
     {
         Disconnected,
         Server,
-        Client,
-        Connecting
+        Client
     }
 
     public enum RPCMode
     {
-        All,
-        Others
+        All
     }
 
     [AttributeUsage(AttributeTargets.Method)]

@@ -34,7 +34,6 @@ namespace UnityEngine
         internal bool destroyed;
         bool active = true;
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject(string name)
         {
@@ -113,7 +112,6 @@ namespace UnityEngine
         {
             GameObject copy = new GameObject(name);
             copy.tag = tag;
-            copy.layer = layer;
             copy.active = active;
             copy.transform.localPosition = transform.localPosition;
             copy.transform.localRotation = transform.localRotation;
@@ -148,7 +146,7 @@ namespace UnityEngine
 
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
-        public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
+        public override string name { get { return gameObject.name; } }
 
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 

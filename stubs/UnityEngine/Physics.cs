@@ -52,12 +52,11 @@ namespace UnityEngine
     /// </summary>
     public class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = new Vector3(1, 1, 1);
 
         internal bool Overlaps(BoxCollider other)
         {
-            Vector3 gap = transform.position + center - other.transform.position - other.center;
+            Vector3 gap = transform.position - other.transform.position;
             Vector3 reach = (size + other.size) / 2;
             return Mathf.Abs(gap.x) <= reach.x && Mathf.Abs(gap.y) <= reach.y && Mathf.Abs(gap.z) <= reach.z;
         }
@@ -144,19 +143,17 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public float distance;
     }
 
     public class Camera : Component
     {
-        public float fieldOfView = 60;
-
         /// <summary>
-        /// From the camera's position through the screen point (pixels from the bottom-left).
+        /// From the camera's position through the screen point (pixels from the bottom-left), with a
+        /// 60-degree field of view.
         /// </summary>
         public Ray ScreenPointToRay(Vector3 position)
         {
-            float tan = (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+            float tan = (float)Math.Tan(60 * Mathf.Deg2Rad / 2);
             float aspect = (float)Screen.width / Screen.height;
             Vector3 local = new Vector3((2 * position.x / Screen.width - 1) * tan * aspect, (2 * position.y / Screen.height - 1) * tan, 1);
             return new Ray(transform.position, transform.TransformDirection(local));
@@ -179,7 +176,6 @@ namespace UnityEngine
             float distance = -ray.origin.y / ray.direction.y;
             if (distance > maxDistance) return false;
             hitInfo.point = ray.origin + ray.direction * distance;
-            hitInfo.distance = distance;
             return true;
         }
 

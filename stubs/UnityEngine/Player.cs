@@ -12,7 +12,6 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<GameObject> destroyed = new List<GameObject>();
-        static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
         static bool inFrame;
 
         /// <summary>
@@ -186,15 +185,10 @@ namespace UnityEngine
         /// </summary>
         internal static MethodInfo Find(Type type, string message)
         {
-            string key = type.FullName + "." + message;
-            MethodInfo method;
-            if (!methods.TryGetValue(key, out method))
+            MethodInfo method = null;
+            for (Type t = type; t != null && method == null; t = t.BaseType)
             {
-                for (Type t = type; t != null && method == null; t = t.BaseType)
-                {
-                    method = t.GetMethod(message, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-                }
-                methods[key] = method;
+                method = t.GetMethod(message, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
             }
             return method;
         }
