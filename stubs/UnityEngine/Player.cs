@@ -27,11 +27,7 @@ namespace UnityEngine
                 foreach (MonoBehaviour behaviour in Snapshot().Where(b => b.pending).ToList())
                 {
                     behaviour.pending = false;
-                    if (behaviour.gameObject.activeInHierarchy && !behaviour.awake)
-                    {
-                        behaviour.awake = true;
-                        Send(behaviour, "Awake");
-                    }
+                    Wake(behaviour);
                 }
                 foreach (MonoBehaviour behaviour in Snapshot()) Refresh(behaviour);
                 Network.Poll();
@@ -101,19 +97,24 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Awake the first time the object is active, then OnEnable or OnDisable as it turns live.
+        /// Awake the first time the object is active; false while it has not woken.
+        /// </summary>
+        static bool Wake(MonoBehaviour behaviour)
+        {
+            if (behaviour.awake) return true;
+            if (!behaviour.gameObject.activeInHierarchy) return false;
+            behaviour.awake = true;
+            Send(behaviour, "Awake");
+            return true;
+        }
+
+        /// <summary>
+        /// Awake first, then OnEnable or OnDisable as the script turns live.
         /// </summary>
         internal static void Refresh(MonoBehaviour behaviour)
         {
-            if (behaviour.pending || behaviour.gameObject.destroyed) return;
-            bool active = behaviour.gameObject.activeInHierarchy;
-            if (!behaviour.awake)
-            {
-                if (!active) return;
-                behaviour.awake = true;
-                Send(behaviour, "Awake");
-            }
-            bool live = active && behaviour.enabled;
+            if (behaviour.pending || behaviour.gameObject.destroyed || !Wake(behaviour)) return;
+            bool live = behaviour.gameObject.activeInHierarchy && behaviour.enabled;
             if (live != behaviour.live)
             {
                 behaviour.live = live;
