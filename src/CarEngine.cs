@@ -368,7 +368,7 @@ public class CarEngine : MonoBehaviour
             {
                 // On the ground the graphic sits one radius above the contact point along the
                 // collider's up, following suspension compression.
-                wheel.WheelGraphic.localPosition = wc.transform.up * ( wc.radius + wc.transform.InverseTransformPoint(wh.point).y );
+                wheel.WheelGraphic.localPosition = Vector3.up * ( wc.radius + wc.transform.InverseTransformPoint(wh.point).y );
 
                 wheel.WheelVelo = rbody.GetPointVelocity( wh.point );
                 wheel.GroundSpeed = wheel.WheelGraphic.InverseTransformDirection( wheel.WheelVelo );
@@ -431,14 +431,15 @@ public class CarEngine : MonoBehaviour
         {
             // Active while x drag is below its initial value (handbrake or recovery). 1+2*0.5 = 2,
             // so lateral drag is divided by speed/(topSpeed/2): halved at 50 u/s when topSpeed is
-            // 50.
-            cc.x = cc.x / ( relativeVelocity.magnitude / ( topSpeed / ( 1.0f + ( 2.0f * handbrakeXDragFactor ) ) ) );
+            // 50. At rest there is no lateral drag to scale.
+            if( relativeVelocity.magnitude > 0.0f )
+                cc.x = cc.x / ( relativeVelocity.magnitude / ( topSpeed / ( 1.0f + ( 2.0f * handbrakeXDragFactor ) ) ) );
             
             // Longitudinal drag is doubled when moving straight along forward and unchanged when
             // sliding fully sideways.
             cc.z = cc.z * ( 1.0f + Mathf.Abs( Vector3.Dot( rbody.velocity.normalized, tform.forward ) ) );
             
-            cc += rbody.velocity * Mathf.Clamp01( rbody.velocity.magnitude / topSpeed );
+            cc += relativeVelocity * Mathf.Clamp01( rbody.velocity.magnitude / topSpeed );
         }
         else
         {
@@ -549,10 +550,10 @@ public class CarEngine : MonoBehaviour
             }
         }
 
-        // If the stored velocity had |z| above 1 and its squared magnitude is more than twice the
-        // current one, power drops to zero. That is, speed fell below about 71% since the last
+        // If the stored velocity's forward speed was above 1 and its squared magnitude is over
+        // twice the current one, power drops to zero: speed fell below about 71% since the last
         // drivable step. The stored value only updates when this method runs, i.e. while canDrive.
-        if(Mathf.Abs( rbodyVelocity.z ) > 1.0f )
+        if(Mathf.Abs( tform.InverseTransformDirection( rbodyVelocity ).z ) > 1.0f )
         {
             if( Mathf.Abs( rbodyVelocity.sqrMagnitude / 2.0f ) > Mathf.Abs( rbody.velocity.sqrMagnitude ) )
             {
@@ -561,8 +562,9 @@ public class CarEngine : MonoBehaviour
         }
 
         rbodyVelocity = rbody.velocity;
-        // Example: gear 3 at half the cap gives 0.5*(1+3/3) = 1.
-        relativeEnginePower = Mathf.Abs( currentEnginePower / engineForce ) * ( 1 + currentGear / 3 );
+        // Example: gear 3 at half the cap gives 0.5*(1+3/3) = 1. Gear 0 has no forward cap, so
+        // reverse power is taken against the reverse cap.
+        relativeEnginePower = Mathf.Abs( currentEnginePower / ( currentGear == 0 ? engineForceRear : engineForce ) ) * ( 1 + currentGear / 3 );
         
     }
 
@@ -690,7 +692,7 @@ public class CarEngine : MonoBehaviour
         patterns.Add( new STEP( 109.54f, 12000.0f) );
         patterns.Add( new STEP( 122.47f, 15000.0f) );
 
-        int index = 0;
+        int index = 1;
         while( index < patterns.Count - 2 )
         {
             STEP step = patterns[index];

@@ -72,6 +72,22 @@ public class DrivingTests
     }
 
     [Fact]
+    public void SlowCarDrivesAndReversesWithinItsEnginePower()
+    {
+        Player.Clear();
+        CarEngine car = Scene.Car<CarEngine>("Car", Vector3.zero);
+        car.topSpeed = 10;
+        car.boost = 1;
+        Player.Frame(20);
+        Assert.InRange(car.rigidbody.velocity.z, 0.1f, 10);
+        car.boost = -1;
+        car.rigidbody.velocity = new Vector3(0, 0, -3);
+        Player.Frame(5);
+        Assert.Equal(0, car.CurrentGear);
+        Assert.InRange(car.RelativeEnginePower, 0, 1);
+    }
+
+    [Fact]
     public void FinishTriggerMovesTheDirectorOnOncePerFinish()
     {
         Player.Clear();

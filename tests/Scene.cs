@@ -38,7 +38,18 @@ static class Scene
     /// </summary>
     public static NavTrain Train(string name, Vector3 position, params Vector3[] route)
     {
-        NavTrain train = Add<NavTrain>(name, position);
+        NavTrain train = Car<NavTrain>(name, position);
+        train.navPointsParent = Place(name + "Route");
+        foreach (Vector3 point in route) Place("Point", point, train.navPointsParent);
+        return train;
+    }
+
+    /// <summary>
+    /// A car or train on four wheels that touch the ground.
+    /// </summary>
+    public static T Car<T>(string name, Vector3 position) where T : CarEngine, new()
+    {
+        T train = Add<T>(name, position);
         train.gameObject.AddComponent<Rigidbody>();
         train.gameObject.AddComponent<AudioSource>();
         train.gameObject.AddComponent<BoxCollider>().size = new Vector3(3, 3, 8);
@@ -50,8 +61,6 @@ static class Scene
         }
         train.frontWheels = new[] { wheels[0], wheels[1] };
         train.rearWheels = new[] { wheels[2], wheels[3] };
-        train.navPointsParent = Place(name + "Route");
-        foreach (Vector3 point in route) Place("Point", point, train.navPointsParent);
         return train;
     }
 
