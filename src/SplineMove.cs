@@ -13,6 +13,7 @@ public class SplineMove : MonoBehaviour {
 	private float timer = 0;
 
 	private bool isPreviewEnabled;
+	private bool isPreviewPlaced;
 	public GameObject spherePrefab;
 	public bool displayPreview ;
 	private GameObject[] spheres ;
@@ -36,6 +37,7 @@ public class SplineMove : MonoBehaviour {
 		if (!displayPreview) {
 			isPreviewEnabled = false;
 		} else {
+			isPreviewEnabled = true;
 			spheres = new GameObject[SpheresCount];
 			
 			for (int i = 0; i < SpheresCount; i++) {
@@ -69,11 +71,13 @@ public class SplineMove : MonoBehaviour {
 			changeBezier ();
 		}
 		if (isPreviewEnabled) {
-			if (targetPos != targetLastPosition) {
+			// The spheres are placed when the preview is shown and again whenever the target moves.
+			if (targetPos != targetLastPosition || !isPreviewPlaced) {
 				for (int i = 0; i < spheres.Length; i++) {
-					// With 40 spheres, t is i * 0.1 / 4, which is i / 40, running from 0 to 0.975.
-					spheres [i].transform.position = curve.GetPoint (i * 0.1f / (spheres.Length / 10));
+					// t is i * 0.1 / (n / 10), which is i / n: with 40 spheres it runs from 0 to 0.975.
+					spheres [i].transform.position = curve.GetPoint (i * 0.1f / (spheres.Length / 10f));
 				}
+				isPreviewPlaced = true;
 			}
 			if (target != null) {
 				targetLastPosition = target.position;
@@ -108,6 +112,7 @@ public class SplineMove : MonoBehaviour {
 	
 	public void HidePreview() {
 		isPreviewEnabled = false;
+		isPreviewPlaced = false;
 		for (int i = 0; i < spheres.Length; i++) {
 			spheres [i].transform.position = new Vector3 (-9999, -9999, -9999);
 		}

@@ -119,19 +119,23 @@ public class SceneTests
         spline.target.position = new Vector3(10, 0, 0);
         spline.spherePrefab = new GameObject("Sphere") { tag = "Sphere" };
         spline.displayPreview = true;
-        spline.SpheresCount = 10;
+        spline.SpheresCount = 5;
         Player.Frame();
         GameObject[] spheres = GameObject.FindGameObjectsWithTag("Sphere").Skip(1).ToArray();
-        Assert.Equal(10, spheres.Length);
+        Assert.Equal(5, spheres.Length);
+        Assert.Equal(new Vector3(2, 1.6f, 0), spheres[1].transform.position);
 
         spline.ShowPreview();
         spline.target.position = new Vector3(20, 0, 0);
         Player.Frame();
-        Assert.Equal(new Vector3(10, 5, 0), spheres[5].transform.position);
-        Assert.Equal(new Vector3(2, 1.8f, 0), spheres[1].transform.position);
+        Assert.Equal(new Vector3(16, 3.2f, 0), spheres[4].transform.position);
+        Assert.Equal(new Vector3(4, 3.2f, 0), spheres[1].transform.position);
 
         spline.HidePreview();
         Assert.All(spheres, s => Assert.Equal(new Vector3(-9999, -9999, -9999), s.transform.position));
+        spline.ShowPreview();
+        Player.Frame();
+        Assert.Equal(new Vector3(4, 3.2f, 0), spheres[1].transform.position);
     }
 
     [Fact]
