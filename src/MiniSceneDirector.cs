@@ -19,7 +19,7 @@ public class MiniSceneDirector : MonoBehaviour {
 
 	private void Start () {
 		// Wraps an out-of-range start index, so 5 with three scenes starts at scene 2.
-		sceneNum %= scenes.Length;
+		if (scenes.Length > 0) sceneNum %= scenes.Length;
 		for (int i = 0; i < scenes.Length; i++) {
 			if (i != sceneNum) {
 				scenes[i].SetActive(false);
