@@ -136,12 +136,12 @@ public class Bezier3
 	{
 		var omt = 1-t;
 		var omt2 = omt * omt;
-		var azoomtcmt = 2 * t * omt;
+		var twoTOmt = 2 * t * omt;
 		var t2 = t * t;
 		
 		return new Vector3(
-			a.x * omt2 + b.x * azoomtcmt + c.x * t2,
-			a.y * omt2 + b.y * azoomtcmt + c.y * t2,
-			a.z * omt2 + b.z * azoomtcmt + c.z * t2);
+			a.x * omt2 + b.x * twoTOmt + c.x * t2,
+			a.y * omt2 + b.y * twoTOmt + c.y * t2,
+			a.z * omt2 + b.z * twoTOmt + c.z * t2);
 	}
 }
