@@ -67,9 +67,9 @@ public class NavTrain : CarEngine {
 		}
 
 		Vector3 relative = transform.InverseTransformPoint( navPoints[cnp].position);
-		// This is the bearing to the waypoint in degrees (57.29578 is 180/π). Beyond ±10° the
-		// steer is full, and inside that range it scales linearly, so 5° gives 0.5.
-		float angle = Mathf.Atan2(relative.x, relative.z) * 57.29578f;
+		// This is the bearing to the waypoint in degrees. Beyond ±10° the steer is full, and
+		// inside that range it scales linearly, so 5° gives 0.5.
+		float angle = Mathf.Atan2(relative.x, relative.z) * Mathf.Rad2Deg;
 
 		if (Mathf.Abs(angle) > 10f) {
 			steer = Mathf.Sign(angle);
