@@ -115,7 +115,7 @@ public class AnimateTrain : MonoBehaviour {
 						doorsIsOpen = opened;
 						doorTimer = 0;
 					}
-					else if((bool)doorsIsOpen == opened)
+					else if(doorsIsOpen == opened)
 					{						
 						animation.clip = closeDoors;
 						animation.Play();

@@ -105,7 +105,7 @@ public static class Interface {
 		ShadowTextStyle = new GUIStyle();
 		ShadowTextStyle.fontStyle = FontStyle.Bold;
 		ShadowTextStyle.alignment = TextAnchor.MiddleCenter;
-		ShadowTextStyle.fontSize = (int)(min / FontCoeff);;
+		ShadowTextStyle.fontSize = (int)(min / FontCoeff);
 		ShadowTextStyle.normal.textColor = ShadowColor;
 		
 		// A named user font takes precedence. The Korean font is tried only when no user font is

@@ -238,8 +238,7 @@ public class Loader : MonoBehaviour
 		GUILayout.EndHorizontal();
 		GUILayout.BeginHorizontal();
 		
-		var localPlayer = Network.player;
-		GUILayout.Label(localPlayer.ToString(), smallTextStyle);
+		GUILayout.Label(Network.player.ToString(), smallTextStyle);
 		GUILayout.FlexibleSpace();
 		GUILayout.Label(Network.player.ipAddress, smallTextStyle);
 		GUILayout.FlexibleSpace();
